@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Walks straight at the player every frame and is destroyed once Life reaches zero.
+/// </summary>
+public class EnemyController : MonoBehaviour {
+
+    private Transform Player;
+    public int Life = 100;
+
+	// Use this for initialization
+	void Start () {
+        Player = GameObject.FindWithTag("Player").transform;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if(Life <= 0)
+        {
+            Destroy(gameObject);
+        }
+        transform.LookAt(Player);
+        transform.position += transform.forward * Time.deltaTime * 9f;
+	}
+
+    void OnCollisionEnter(Collision col)
+    {
+        // Matches by name, so only clones renamed "Stone" by ShootController deal damage.
+        if(col.gameObject.name == "Stone")
+        {
+            Life -= 25;
+            Destroy(col.gameObject);
+            // Shared material, so all enemies sharing it darken together.
+            GetComponent<MeshRenderer>().sharedMaterial.color = new Color((Life - 25f) / 100f, 0f, 0f);
+        }
+    }
+}
