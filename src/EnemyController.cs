@@ -31,7 +31,7 @@ public class EnemyController : MonoBehaviour {
             Life -= 25;
             Destroy(col.gameObject);
             // Shared material, so all enemies sharing it darken together.
-            GetComponent<MeshRenderer>().sharedMaterial.color = new Color((Life - 25f) / 100f, 0f, 0f);
+            GetComponent<MeshRenderer>().sharedMaterial.color = new Color(Life / 100f, 0f, 0f);
         }
     }
 }
