@@ -20,6 +20,11 @@ public class GameTests
         for (int i = 0; i < frames; i++) Engine.Frame(step);
     }
 
+    static void PlayUntil(System.Func<bool> done)
+    {
+        for (int i = 0; i < 200 && !done(); i++) Engine.Frame(0.02f);
+    }
+
     [Fact]
     public void Wave()
     {
@@ -41,10 +46,9 @@ public class GameTests
     public void Chase()
     {
         Play(2); // the enemies' controllers start on the second frame
-        var far = EnemySpawner.Enemies.Where(e => Example.Distance(e, shoot.gameObject) > 1).ToList();
-        var before = far.Select(e => Example.Distance(e, shoot.gameObject)).ToList();
+        var far = EnemySpawner.Enemies.ToDictionary(e => e, e => Example.Distance(e, shoot.gameObject)).Where(p => p.Value > 1).ToList();
         Play(1, 0.1f);
-        for (int i = 0; i < far.Count; i++) Assert.Equal(before[i] - 0.9, Example.Distance(far[i], shoot.gameObject), 1e-4);
+        Assert.All(far, p => Assert.Equal(p.Value - 0.9, Example.Distance(p.Key, shoot.gameObject), 1e-4));
     }
 
     [Fact]
@@ -82,11 +86,11 @@ public class GameTests
         enemy.transform.position = new Vector3(0f, 0.5f, 8f);
         Input.mousePosition = new Vector3(400f, 460f, 0f); // over the enemy
         Input.keys.Add(KeyCode.Mouse0);
-        for (int i = 0; i < 100 && controller.Life == 100; i++) Play(1);
+        PlayUntil(() => controller.Life < 100);
         Assert.Equal(75, controller.Life);
         Assert.Equal(0.75f, enemy.GetComponent<MeshRenderer>().sharedMaterial.color.r);
         Assert.Contains(shoot.Geworfen, s => s == null);
-        for (int i = 0; i < 200 && enemy != null; i++) Play(1);
+        PlayUntil(() => enemy == null);
         Assert.True(enemy == null);
     }
 
@@ -105,11 +109,11 @@ public class GameTests
     public void Hurt()
     {
         spawner.Amount = 1;
-        for (int i = 0; i < 200 && shoot.Life == 100f; i++) Play(1);
+        PlayUntil(() => shoot.Life < 100f);
         Assert.Equal(90f, shoot.Life);
         shoot.Life = 10f;
         EnemySpawner.Enemies[0].transform.position = new Vector3(0f, 0.5f, 5f);
-        for (int i = 0; i < 200 && shoot.Alive; i++) Play(1);
+        PlayUntil(() => !shoot.Alive);
         Assert.Equal(0f, shoot.Life);
         Assert.Equal(0.01f, Time.timeScale);
         Assert.Equal(new[] { "Du Bist K.O.!!/You are K.O.!!", "Reset", "Weg da!/Close" }, GUI.texts);
