@@ -52,8 +52,9 @@ public static class Example
         void Print(string clicked)
         {
             var enemies = EnemySpawner.Enemies.Where(e => e != null).ToList();
-            Console.WriteLine($"{clicked}t={Time.time:0.00} Life={shoot.Life} Alive={shoot.Alive} timeScale={Time.timeScale} enemies={enemies.Count} " +
+            Console.WriteLine($"{clicked}t={Time.time:0.00} Life={shoot.Life} Alive={shoot.Alive} facing=({shoot.transform.forward.x:0.00}, {shoot.transform.forward.z:0.00}) timeScale={Time.timeScale} enemies={enemies.Count} " +
                 $"distance={enemies.Average(e => Distance(e, shoot.gameObject)):0.0} life={enemies.Sum(e => e.GetComponent<EnemyController>().Life)} " +
+                $"red={string.Join("/", enemies.Select(e => e.GetComponent<MeshRenderer>().sharedMaterial.color.r).Distinct())} " +
                 $"stones={shoot.Geworfen.Count} gui=[{string.Join(", ", GUI.texts)}]");
         }
         int kos = 0;

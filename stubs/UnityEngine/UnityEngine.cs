@@ -191,8 +191,9 @@ public static class Engine
             Send(b, "Start");
         }
         all.ForEach(b => Send(b, "Update"));
-        foreach (var a in scene.ToList())
-            foreach (var c in scene.ToList())
+        var live = scene.ToList();
+        foreach (var a in live)
+            foreach (var c in live)
             {
                 Vector3 d = a.transform.position + c.transform.position * -1f;
                 if (d.x * d.x + d.y * d.y + d.z * d.z >= 1f) touching.Remove((a, c));
