@@ -34,4 +34,10 @@ public class EnemyController : MonoBehaviour {
             GetComponent<MeshRenderer>().sharedMaterial.color = new Color(Life / 100f, 0f, 0f);
         }
     }
+
+    // The spawner gives each enemy its own material, so it goes with the enemy.
+    void OnDestroy()
+    {
+        Destroy(GetComponent<MeshRenderer>().sharedMaterial);
+    }
 }

@@ -178,7 +178,7 @@ public static class Engine
     internal static List<(Object obj, float at)> due = new();
     static HashSet<(GameObject, GameObject)> touching = new();
 
-    // Start, Update, contacts (every object a ball of diameter 1), OnGUI, then the destroys due.
+    // Start, Update, contacts (every object a ball of diameter 1), OnGUI, then the destroys due (OnDestroy).
     public static void Frame(float step)
     {
         Time.deltaTime = step * Time.timeScale;
@@ -205,6 +205,7 @@ public static class Engine
         {
             due.Remove(d);
             d.obj.destroyed = true;
+            (d.obj as GameObject)?.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, "OnDestroy"));
             scene.Remove(d.obj as GameObject);
         }
         Input.click = false;
