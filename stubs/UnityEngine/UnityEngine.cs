@@ -198,18 +198,21 @@ public static class Engine
                 Vector3 d = a.transform.position + c.transform.position * -1f;
                 if (d.x * d.x + d.y * d.y + d.z * d.z >= 1f) touching.Remove((a, c));
                 else if (a != c && touching.Add((a, c)))
-                    a.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, "OnCollisionEnter", new Collision { gameObject = c }));
+                    SendAll(a, "OnCollisionEnter", new Collision { gameObject = c });
             }
         all.ForEach(b => Send(b, "OnGUI"));
         foreach (var d in due.Where(d => d.at <= Time.time).ToList())
         {
             due.Remove(d);
             d.obj.destroyed = true;
-            (d.obj as GameObject)?.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, "OnDestroy"));
+            if (d.obj is GameObject g) SendAll(g, "OnDestroy");
             scene.Remove(d.obj as GameObject);
         }
         Input.click = false;
     }
+
+    static void SendAll(GameObject g, string message, params object[] args) =>
+        g.components.OfType<MonoBehaviour>().ToList().ForEach(b => Send(b, message, args));
 
     static void Send(MonoBehaviour b, string message, params object[] args) =>
         b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
