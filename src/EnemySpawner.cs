@@ -17,12 +17,12 @@ public class EnemySpawner : MonoBehaviour {
     public int StartLife = 100;
     public static int _StartLife = 100;
     /// <summary>
-    /// Spawn bounds on the ground plane; ymin and ymax hold z values.
+    /// Spawn bounds on the ground plane.
     /// </summary>
     public static float xmin;
     public static float xmax;
-    public static float ymin;
-    public static float ymax;
+    public static float zmin;
+    public static float zmax;
 
     public static List<GameObject> Enemies = new List<GameObject>();
 
@@ -37,11 +37,11 @@ public class EnemySpawner : MonoBehaviour {
         // 10.
         xmin = PanelArea.transform.position.x - PanelArea.transform.lossyScale.x / 2f;
         xmax = PanelArea.transform.position.x + PanelArea.transform.lossyScale.x / 2f;
-        ymin = PanelArea.transform.position.z - PanelArea.transform.lossyScale.z / 2f;
-        ymax = PanelArea.transform.position.z + PanelArea.transform.lossyScale.z / 2f;
+        zmin = PanelArea.transform.position.z - PanelArea.transform.lossyScale.z / 2f;
+        zmax = PanelArea.transform.position.z + PanelArea.transform.lossyScale.z / 2f;
         for (int i = 0; i < Amount; i++)
         {
-           GameObject G = (GameObject)Instantiate(Enemy, new Vector3(Random.Range(xmin, xmax), PanelArea.transform.position.y+0.5f, Random.Range(ymin,ymax)), Quaternion.identity);
+           GameObject G = (GameObject)Instantiate(Enemy, new Vector3(Random.Range(xmin, xmax), PanelArea.transform.position.y+0.5f, Random.Range(zmin,zmax)), Quaternion.identity);
             // Each spawn gets a fresh material so its colour changes apply to that enemy only.
             G.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
             G.GetComponent<MeshRenderer>().sharedMaterial.color = Color.red;
@@ -59,11 +59,11 @@ public class EnemySpawner : MonoBehaviour {
     {
         xmin = _PanelArea.transform.position.x - _PanelArea.transform.lossyScale.x / 2f;
         xmax = _PanelArea.transform.position.x + _PanelArea.transform.lossyScale.x / 2f;
-        ymin = _PanelArea.transform.position.z - _PanelArea.transform.lossyScale.z / 2f;
-        ymax = _PanelArea.transform.position.z + _PanelArea.transform.lossyScale.z / 2f;
+        zmin = _PanelArea.transform.position.z - _PanelArea.transform.lossyScale.z / 2f;
+        zmax = _PanelArea.transform.position.z + _PanelArea.transform.lossyScale.z / 2f;
         for (int i = 0; i < _Amount; i++)
         {
-            GameObject G = (GameObject)Instantiate(_Enemy, new Vector3(Random.Range(xmin, xmax), _PanelArea.transform.position.y + 0.5f, Random.Range(ymin, ymax)), Quaternion.identity);
+            GameObject G = (GameObject)Instantiate(_Enemy, new Vector3(Random.Range(xmin, xmax), _PanelArea.transform.position.y + 0.5f, Random.Range(zmin, zmax)), Quaternion.identity);
             G.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
             G.GetComponent<MeshRenderer>().sharedMaterial.color = Color.red;
             G.AddComponent<EnemyController>().Life = _StartLife;
@@ -88,7 +88,7 @@ public class EnemySpawner : MonoBehaviour {
         {
             Enemies.RemoveAt(ToDelete[i]);
             // One new enemy per removed entry keeps the total unchanged.
-            GameObject G = (GameObject)Instantiate(Enemy, new Vector3(Random.Range(xmin, xmax), PanelArea.transform.position.y + 0.5f, Random.Range(ymin, ymax)), Quaternion.identity);
+            GameObject G = (GameObject)Instantiate(Enemy, new Vector3(Random.Range(xmin, xmax), PanelArea.transform.position.y + 0.5f, Random.Range(zmin, zmax)), Quaternion.identity);
             G.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
             G.GetComponent<MeshRenderer>().sharedMaterial.color = Color.red;
             G.AddComponent<EnemyController>().Life = StartLife;
