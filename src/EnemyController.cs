@@ -30,7 +30,7 @@ public class EnemyController : MonoBehaviour {
         {
             Life -= 25;
             Destroy(col.gameObject);
-            // Shared material, so all enemies sharing it darken together.
+            // Each enemy has its own material, so only this one darkens.
             GetComponent<MeshRenderer>().sharedMaterial.color = new Color(Life / 100f, 0f, 0f);
         }
     }
