@@ -204,8 +204,8 @@ public static class Engine
         foreach (var d in due.Where(d => d.at <= Time.time).ToList())
         {
             due.Remove(d);
+            if (d.obj is GameObject g && !g.destroyed) SendAll(g, "OnDestroy");
             d.obj.destroyed = true;
-            if (d.obj is GameObject g) SendAll(g, "OnDestroy");
             scene.Remove(d.obj as GameObject);
         }
         Input.click = false;
